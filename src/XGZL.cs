@@ -62,7 +62,6 @@ namespace Velbevan.Server.MyLibs
         public static ParseDataJson GetProcessParseDataMethod(GetProcessParseDataMethodArgs args)
         {
             TypeName typeId = (TypeName)args.item.typeDev.typeId;
-            UInt32 model = args.item.modelDev.modelId;
             List<ArgValueJson> deviceIdJson = args.item.collectDev.dllArgs;
             ParseDataJson pareI = args.parseData;
 

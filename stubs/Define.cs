@@ -47,11 +47,6 @@ namespace Velbevan.Common.Define
         public UInt32 typeId;
     }
 
-    public class ModelDev
-    {
-        public UInt32 modelId;
-    }
-
     public class CollectDev
     {
         public List<ArgValueJson> deviceIds = new List<ArgValueJson>();
@@ -61,7 +56,6 @@ namespace Velbevan.Common.Define
     public class Item
     {
         public TypeDev typeDev = new TypeDev();
-        public ModelDev modelDev = new ModelDev();
         public CollectDev collectDev = new CollectDev();
     }
 
