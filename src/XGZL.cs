@@ -62,23 +62,23 @@ namespace Velbevan.Server.MyLibs
         public static ParseDataJson GetProcessParseDataMethod(GetProcessParseDataMethodArgs args)
         {
             TypeName typeId = (TypeName)args.item.typeDev.typeId;
-            List<ArgValueJson> deviceIdJson = args.item.collectDev.dllArgs;
-            ParseDataJson pareI = args.parseData;
+            List<ArgValueJson> dllArgs = args.item.collectDev.dllArgs;
+            ParseDataJson parseData = args.parseData;
 
             int id = 0;
-            double temp = Convert.ToDouble(Define.GetValueFromId(pareI.DATAVALUE, id));
+            double level = Convert.ToDouble(Define.GetValueFromId(parseData.DATAVALUE, id));
             if (typeId == TypeName.VER_WATER_SETTLE)
             {
-                double zsw = Convert.ToDouble(Define.GetValueFromId(deviceIdJson, 5));
-                double unzsw = temp - zsw;
-                pareI.DATAVALUE.Add(new ArgValueJson { ID = 1, VALUE = Convert.ToString(unzsw), });
+                double zeroLevel = Convert.ToDouble(Define.GetValueFromId(dllArgs, 5));
+                double settlement = level - zeroLevel;
+                parseData.DATAVALUE.Add(new ArgValueJson { ID = 1, VALUE = Convert.ToString(settlement), });
             }
             else
             {
                 Logger.Instence.Debug("Device TypeId:{0} Unknown", typeId);
                 return null;
             }
-            return pareI;
+            return parseData;
         }
 
         public void RemoveNotifyMethod(RemoveNotifyMethodArgs args)
@@ -100,23 +100,23 @@ namespace Velbevan.Server.MyLibs
                 }
 
                 Item item = args.delegateedItems[index];
-                var temp = GetCollectCommand(item);
-                if (temp == null)
+                var command = GetCollectCommand(item);
+                if (command == null)
                 {
                     return null;
                 }
-                result.Add(temp);
+                result.Add(command);
 
                 index++;
             }
             else if (args.deviceType == DeviceType.DEV_SINGLE)
             {
-                var temp = GetCollectCommand(args.curItem);
-                if (temp == null)
+                var command = GetCollectCommand(args.curItem);
+                if (command == null)
                 {
                     return null;
                 }
-                result.Add(temp);
+                result.Add(command);
             }
             else
             {
@@ -144,10 +144,10 @@ namespace Velbevan.Server.MyLibs
         static List<ArgValueJson> GetParseCollectValue(byte[] data)
         {
             List<ArgValueJson> datas = new List<ArgValueJson>();
-            double temp = (data[3] * 256 + data[4]) * 0.1;
+            double level = (data[3] * 256 + data[4]) * 0.1;
             double Addr = data[5] * 256 + data[6];
             double F = (data[7] * 256 + data[8]) * 0.1;
-            datas.Add(new ArgValueJson(0,temp.ToString()));
+            datas.Add(new ArgValueJson(0,level.ToString()));
             datas.Add(new ArgValueJson(4,Addr.ToString()));
             datas.Add(new ArgValueJson(5,F.ToString()));
             return datas;
