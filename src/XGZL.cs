@@ -9,11 +9,9 @@ namespace Velbevan.Server.MyLibs
     {
         public static PacketHeadInfo GetPacketInfoMethod()
         {
-            byte[] b = { 0xAA, 0x55 };
-            int size = 11;
             PacketHeadInfo1 headInfo = new PacketHeadInfo1();
-            headInfo.HEADTAG = b;
-            headInfo.PACKET_SIZE = size;
+            headInfo.HEADTAG = new byte[] { 0xAA, 0x55 };
+            headInfo.PACKET_SIZE = 11;
             return new PacketHeadInfo(headInfo);
         }
         int index = 0;
@@ -49,13 +47,11 @@ namespace Velbevan.Server.MyLibs
 
 
             List<ParseDataJson> items = new List<ParseDataJson>();
-            int dataId = 0;
-            List<ArgValueJson> datas = null;
             // DataId = 0 
-            datas = GetParseCollectValue(data);
+            List<ArgValueJson> datas = GetParseCollectValue(data);
             List<ArgValueJson> deviceId = new List<ArgValueJson>();
             deviceId.Add(new ArgValueJson(1, data[2].ToString()));
-            items.Add(new ParseDataJson { DATAID = dataId, DATAVALUE = datas, DEVICEID = deviceId, });
+            items.Add(new ParseDataJson { DATAID = 0, DATAVALUE = datas, DEVICEID = deviceId, });
 
             return items;
         }
@@ -65,8 +61,7 @@ namespace Velbevan.Server.MyLibs
             List<ArgValueJson> dllArgs = args.item.collectDev.dllArgs;
             ParseDataJson parseData = args.parseData;
 
-            int id = 0;
-            double level = Convert.ToDouble(Define.GetValueFromId(parseData.DATAVALUE, id));
+            double level = Convert.ToDouble(Define.GetValueFromId(parseData.DATAVALUE, 0));
             if (typeId == TypeName.VER_WATER_SETTLE)
             {
                 double zeroLevel = Convert.ToDouble(Define.GetValueFromId(dllArgs, 5));
